@@ -1,0 +1,11 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace SimpleModder.ViewModels
+{
+    public class ModValidationViewModel
+    {
+        public ModValidationViewModel()
+        {
+        }
+    }
+}
