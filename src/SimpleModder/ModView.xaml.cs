@@ -33,6 +33,7 @@ namespace SimpleModder
 			this._selectionBlock.Visibility = Visibility.Hidden;
 			this._codeEditor = new CodeEditor();
 			this._codeEditor.CodeChanged += new EventHandler(this.CodeEditor_CodeChanged);
+			this._codeEditor.UserRun += new EventHandler(this.CodeEditor_UserRun);
 			this._codeEditor.UserSaved += new EventHandler(this.CodeEditor_UserSaved);
 			this._contentEditors.Children.Add(this._codeEditor.HostControl);
 			base.KeyUp += new System.Windows.Input.KeyEventHandler(this.ModView_KeyUp);
@@ -61,6 +62,11 @@ namespace SimpleModder
 		private void CodeEditor_CodeChanged(object sender, EventArgs e)
 		{
 			this._viewModel.CodeModified();
+		}
+
+		private void CodeEditor_UserRun(object sender, EventArgs e)
+		{
+			this.RunMod();
 		}
 
 		private void CodeEditor_UserSaved(object sender, EventArgs e)
