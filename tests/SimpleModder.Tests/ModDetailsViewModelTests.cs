@@ -1,4 +1,5 @@
 using SimpleModder.ViewModels;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,13 +7,24 @@ using Xunit;
 
 namespace SimpleModder.Tests
 {
-	public class ModDetailsViewModelTests
+	public sealed class ModDetailsViewModelTests : IDisposable
 	{
-		private static TestGame CreateTestGame(out string modPath)
+		private readonly string _modPath;
+
+		private readonly TestGame _testGame;
+
+		private readonly ModDetailsViewModel _viewModel;
+
+		public ModDetailsViewModelTests()
 		{
-			TestGame testGame = new TestGame("SimpleRockets.exe", "Engine.dll", "Game.checksum", "SolarSystem.xml", "PartList.xml", "Rocket.png");
-			modPath = testGame.CreateMod("Test", "PartList.xml", "srmod.checksum", "Readme.txt");
-			return testGame;
+			this._testGame = new TestGame("SimpleRockets.exe", "Engine.dll", "Game.checksum", "SolarSystem.xml", "PartList.xml", "Rocket.png");
+			this._modPath = this._testGame.CreateMod("Test", "PartList.xml", "srmod.checksum", "Readme.txt");
+			this._viewModel = new ModDetailsViewModel(this._modPath, this._testGame.Game);
+		}
+
+		public void Dispose()
+		{
+			this._testGame.Dispose();
 		}
 
 		private static string[] Names(IEnumerable<ModFile> files)
@@ -23,74 +35,53 @@ namespace SimpleModder.Tests
 		[Fact]
 		public void MergesGameAndModFilesSortedByExtensionThenName()
 		{
-			string modPath;
-			using (TestGame testGame = CreateTestGame(out modPath))
-			{
-				ModDetailsViewModel viewModel = new ModDetailsViewModel(modPath, testGame.Game);
-
-				Assert.Equal(new[] { "Rocket.png", "Readme.txt", "PartList.xml", "SolarSystem.xml" }, Names(viewModel.Files));
-				Assert.Equal(new[] { "Readme.txt", "PartList.xml" }, Names(viewModel.Files.Where(x => x.IsModded)));
-				Assert.Equal(Path.Combine(modPath, "PartList.xml"), viewModel.Files.Single(x => x.Name == "PartList.xml").Path);
-			}
+			Assert.Equal(new[] { "Rocket.png", "Readme.txt", "PartList.xml", "SolarSystem.xml" }, Names(this._viewModel.Files));
+			Assert.Equal(new[] { "Readme.txt", "PartList.xml" }, Names(this._viewModel.Files.Where(x => x.IsModded)));
+			Assert.Equal(Path.Combine(this._modPath, "PartList.xml"), this._viewModel.Files.Single(x => x.Name == "PartList.xml").Path);
 		}
 
 		[Fact]
 		public void FiltersToModdedFilesAndBack()
 		{
-			string modPath;
-			using (TestGame testGame = CreateTestGame(out modPath))
-			{
-				ModDetailsViewModel viewModel = new ModDetailsViewModel(modPath, testGame.Game);
-				List<string> changed = new List<string>();
-				viewModel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+			List<string> changed = new List<string>();
+			this._viewModel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
-				viewModel.ShowModFiles();
-				Assert.Equal(new[] { "Readme.txt", "PartList.xml" }, Names(viewModel.FilteredFiles));
-				viewModel.ShowAllFiles();
-				Assert.Equal(Names(viewModel.Files), Names(viewModel.FilteredFiles));
-				Assert.Equal(new[] { "FilteredFiles", "FilteredFiles" }, changed);
-			}
+			this._viewModel.ShowModFiles();
+			Assert.Equal(new[] { "Readme.txt", "PartList.xml" }, Names(this._viewModel.FilteredFiles));
+			this._viewModel.ShowAllFiles();
+			Assert.Equal(Names(this._viewModel.Files), Names(this._viewModel.FilteredFiles));
+			Assert.Equal(new[] { "FilteredFiles", "FilteredFiles" }, changed);
 		}
 
 		[Fact]
 		public void IncludesAGameFileInTheModAndRemovesItAgain()
 		{
-			string modPath;
-			using (TestGame testGame = CreateTestGame(out modPath))
-			{
-				ModDetailsViewModel viewModel = new ModDetailsViewModel(modPath, testGame.Game);
-				viewModel.SelectedFile = viewModel.Files.Single(x => x.Name == "SolarSystem.xml");
-				string modFilePath = Path.Combine(modPath, "SolarSystem.xml");
+			this._viewModel.SelectedFile = this._viewModel.Files.Single(x => x.Name == "SolarSystem.xml");
+			string modFilePath = Path.Combine(this._modPath, "SolarSystem.xml");
 
-				viewModel.ToggleModFileInclusion();
-				Assert.True(viewModel.SelectedFile.IsModded);
-				Assert.Equal("game SolarSystem.xml", File.ReadAllText(modFilePath));
+			this._viewModel.ToggleModFileInclusion();
+			Assert.True(this._viewModel.SelectedFile.IsModded);
+			Assert.Equal("game SolarSystem.xml", File.ReadAllText(modFilePath));
 
-				viewModel.ToggleModFileInclusion();
-				Assert.False(viewModel.SelectedFile.IsModded);
-				Assert.False(File.Exists(modFilePath));
-			}
+			this._viewModel.ToggleModFileInclusion();
+			Assert.False(this._viewModel.SelectedFile.IsModded);
+			Assert.False(File.Exists(modFilePath));
 		}
 
 		[Fact]
 		public void SavesOnlyIntoModdedFiles()
 		{
-			string modPath;
-			using (TestGame testGame = CreateTestGame(out modPath))
-			{
-				ModDetailsViewModel viewModel = new ModDetailsViewModel(modPath, testGame.Game);
-				viewModel.SelectedFile = viewModel.Files.Single(x => x.Name == "PartList.xml");
-				viewModel.CodeModified();
-				viewModel.SaveChanges("<PartList />");
-				Assert.Equal("<PartList />", File.ReadAllText(Path.Combine(modPath, "PartList.xml")));
-				Assert.False(viewModel.SelectedFile.HasChanges);
+			this._viewModel.SelectedFile = this._viewModel.Files.Single(x => x.Name == "PartList.xml");
+			this._viewModel.CodeModified();
+			this._viewModel.SaveChanges("<PartList />");
+			Assert.Equal("<PartList />", File.ReadAllText(Path.Combine(this._modPath, "PartList.xml")));
+			Assert.False(this._viewModel.SelectedFile.HasChanges);
 
-				ModFile gameFile = viewModel.Files.Single(x => x.Name == "SolarSystem.xml");
-				viewModel.SelectedFile = gameFile;
-				viewModel.SaveChanges("<SolarSystem />");
-				Assert.Equal("game SolarSystem.xml", File.ReadAllText(gameFile.ApplicationPath));
-				Assert.False(File.Exists(gameFile.ModPath));
-			}
+			ModFile gameFile = this._viewModel.Files.Single(x => x.Name == "SolarSystem.xml");
+			this._viewModel.SelectedFile = gameFile;
+			this._viewModel.SaveChanges("<SolarSystem />");
+			Assert.Equal("game SolarSystem.xml", File.ReadAllText(gameFile.ApplicationPath));
+			Assert.False(File.Exists(gameFile.ModPath));
 		}
 	}
 }
