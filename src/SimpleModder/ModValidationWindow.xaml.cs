@@ -220,7 +220,7 @@ namespace SimpleModder
 					{
 						WorkingDirectory = this._game.ApplicationFolder.FullName,
 						FileName = this._game.ExecutablePath,
-						Arguments = "-mod " + this._modName
+						Arguments = "-mod \"" + this._modName + "\""
 					};
 					Process.Start(si);
 					base.Close();

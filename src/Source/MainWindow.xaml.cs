@@ -75,7 +75,16 @@ namespace SimpleModder
         {
             DirectoryInfo directory = new DirectoryInfo(path);
 
-            FileInfo[] files = directory.GetFiles();
+            FileInfo[] files;
+            try
+            {
+                files = directory.GetFiles();
+            }
+            catch (UnauthorizedAccessException)
+            {
+                // A folder that we may not read is skipped, and the search goes on in the others
+                return string.Empty;
+            }
 
             foreach (FileInfo file in files)
             {
@@ -175,6 +184,8 @@ namespace SimpleModder
                 if (System.Windows.MessageBox.Show(message, "Find SimpleRockets Install Folder", MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 {
                     System.Windows.Application.Current.Shutdown();
+                    // Shutdown only queues the exit, so stop here instead of searching on
+                    Environment.Exit(0);
                 }
 
 

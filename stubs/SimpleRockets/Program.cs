@@ -14,8 +14,7 @@ namespace SimpleRockets
 			int modIndex = Array.IndexOf(args, "-mod");
 			if (modIndex >= 0 && modIndex + 1 < args.Length)
 			{
-				// A mod name may hold spaces, and SimpleModder passes it unquoted.
-				string modName = string.Join(" ", args, modIndex + 1, args.Length - modIndex - 1);
+				string modName = args[modIndex + 1];
 				string my = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
 				DirectoryInfo modFolder = new DirectoryInfo(Path.Combine(my, "Jundroo", "SimpleRockets", "mods", modName));
 				if (modFolder.Exists)
