@@ -1,6 +1,5 @@
 using ScintillaNET;
 using System;
-using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 
@@ -9,12 +8,6 @@ namespace SimpleModder
 	public class CodeEditor : Scintilla
 	{
 		private bool _ignoreScintillaChanges;
-
-		private EventHandler _CodeChanged;
-
-		private EventHandler _UserRun;
-
-		private EventHandler _UserSaved;
 
 		public CodeEditor()
 		{
@@ -32,89 +25,11 @@ namespace SimpleModder
 			base.ModifiedChanged += new EventHandler(this.CodeEditor_ModifiedChanged);
 		}
 
-		public event EventHandler CodeChanged
-		{
-			add
-			{
-				EventHandler cc = this._CodeChanged;
-				EventHandler v;
-				do
-				{
-					v = cc;
-					EventHandler value2 = (EventHandler)Delegate.Combine(v, value);
-					cc = Interlocked.CompareExchange<EventHandler>(ref this._CodeChanged, value2, v);
-				}
-				while ((object)cc != v);
-			}
-			remove
-			{
-				EventHandler cc = this._CodeChanged;
-				EventHandler v;
-				do
-				{
-					v = cc;
-					EventHandler value2 = (EventHandler)Delegate.Remove(v, value);
-					cc = Interlocked.CompareExchange<EventHandler>(ref this._CodeChanged, value2, v);
-				}
-				while ((object)cc != v);
-			}
-		}
+		public event EventHandler CodeChanged;
 
-		public event EventHandler UserRun
-		{
-			add
-			{
-				EventHandler ur = this._UserRun;
-				EventHandler v;
-				do
-				{
-					v = ur;
-					EventHandler value2 = (EventHandler)Delegate.Combine(v, value);
-					ur = Interlocked.CompareExchange<EventHandler>(ref this._UserRun, value2, v);
-				}
-				while ((object)ur != v);
-			}
-			remove
-			{
-				EventHandler ur = this._UserRun;
-				EventHandler v;
-				do
-				{
-					v = ur;
-					EventHandler value2 = (EventHandler)Delegate.Remove(v, value);
-					ur = Interlocked.CompareExchange<EventHandler>(ref this._UserRun, value2, v);
-				}
-				while ((object)ur != v);
-			}
-		}
+		public event EventHandler UserRun;
 
-		public event EventHandler UserSaved
-		{
-			add
-			{
-				EventHandler us = this._UserSaved;
-				EventHandler v;
-				do
-				{
-					v = us;
-					EventHandler value2 = (EventHandler)Delegate.Combine(v, value);
-					us = Interlocked.CompareExchange<EventHandler>(ref this._UserSaved, value2, v);
-				}
-				while ((object)us != v);
-			}
-			remove
-			{
-				EventHandler us = this._UserSaved;
-				EventHandler v;
-				do
-				{
-					v = us;
-					EventHandler value2 = (EventHandler)Delegate.Remove(v, value);
-					us = Interlocked.CompareExchange<EventHandler>(ref this._UserSaved, value2, v);
-				}
-				while ((object)us != v);
-			}
-		}
+		public event EventHandler UserSaved;
 
 		public WindowsFormsHost HostControl
 		{
@@ -153,24 +68,24 @@ namespace SimpleModder
 		{
 			if (keyData == (Keys.S | Keys.Control))
 			{
-				if (this._UserSaved != null)
+				if (this.UserSaved != null)
 				{
-					this._UserSaved(this, new EventArgs());
+					this.UserSaved(this, new EventArgs());
 				}
 				return true;
 			}
-			if (keyData == Keys.F5 && this._UserRun != null)
+			if (keyData == Keys.F5 && this.UserRun != null)
 			{
-				this._UserRun(this, new EventArgs());
+				this.UserRun(this, new EventArgs());
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		private void CodeEditor_ModifiedChanged(object sender, EventArgs e)
 		{
-			if (!this._ignoreScintillaChanges && this._CodeChanged != null)
+			if (!this._ignoreScintillaChanges && this.CodeChanged != null)
 			{
-				this._CodeChanged(this, new EventArgs());
+				this.CodeChanged(this, new EventArgs());
 			}
 		}
 	}
