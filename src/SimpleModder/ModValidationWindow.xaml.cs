@@ -54,14 +54,12 @@ namespace SimpleModder
 
 		private static string GetChecksum(string file)
 		{
-			string hashAsString;
 			using (FileStream stream = File.OpenRead(file))
 			{
 				SHA256Managed sha = new SHA256Managed();
 				byte[] checkSum = sha.ComputeHash(stream);
-				hashAsString = BitConverter.ToString(checkSum).Replace("-", string.Empty);
+				return BitConverter.ToString(checkSum).Replace("-", string.Empty);
 			}
-			return hashAsString;
 		}
 
 		private void CloseButton_Click(object sender, RoutedEventArgs e)
@@ -83,7 +81,7 @@ namespace SimpleModder
 					string fileExtension = file.Extension.ToLower();
 					if (fileExtension != ".exe" && fileExtension != ".dll" && fileExtension != ".checksum")
 					{
-						FileInfo appFile = appFiles.Where((FileInfo x) => x.Name == file.Name).FirstOrDefault<FileInfo>();
+						FileInfo appFile = appFiles.Where(x => x.Name == file.Name).FirstOrDefault();
 						if (appFile != null)
 						{
 							if (ModValidationWindow.GetChecksum(appFile.FullName) != ModValidationWindow.GetChecksum(file.FullName))
@@ -156,31 +154,29 @@ namespace SimpleModder
 			{
 				FileInfo[] files = folder.GetFiles();
 				this._files = new List<FileInfo>();
-				FileInfo[] array = files;
-				for (int i = 0; i < array.Length; i++)
+				foreach (FileInfo file in files)
 				{
-					FileInfo file = array[i];
 					this._files.Add(file);
 				}
 			}
 			bool passedValidation = true;
 			this.ThreadOutput("Validating XML...");
-			foreach (FileInfo file2 in this._files)
+			foreach (FileInfo file in this._files)
 			{
 				if (this._cancelThread)
 				{
 					return;
 				}
-				if (file2.Extension.ToLower() == ".xml")
+				if (file.Extension.ToLower() == ".xml")
 				{
-					string xml = File.ReadAllText(file2.FullName);
+					string xml = File.ReadAllText(file.FullName);
 					try
 					{
 						this.ValidateXml(xml);
 					}
 					catch (Exception ex)
 					{
-						this.ThreadOutput(file2.Name + " failed validation");
+						this.ThreadOutput(file.Name + " failed validation");
 						this.ThreadOutput("   Error: " + ex.Message);
 						passedValidation = false;
 					}
@@ -189,7 +185,7 @@ namespace SimpleModder
 			base.Dispatcher.BeginInvoke(new Action(delegate
 			{
 				this.ValidationComplete(passedValidation);
-			}), new object[0]);
+			}));
 		}
 
 		private void UpdateStatus(string text)
@@ -197,7 +193,7 @@ namespace SimpleModder
 			base.Dispatcher.BeginInvoke(new Action(delegate
 			{
 				this._status.Content = text;
-			}), new object[0]);
+			}));
 		}
 
 		private void ThreadOutput(string text)
@@ -205,7 +201,7 @@ namespace SimpleModder
 			base.Dispatcher.BeginInvoke(new Action(delegate
 			{
 				this.WriteOutputLine(text);
-			}), new object[0]);
+			}));
 		}
 
 		private void ValidationComplete(bool passedValidation)

@@ -43,8 +43,8 @@ namespace SimpleModder
 		{
 			if (this._viewModel == null || this._viewModel.Path != path)
 			{
-				this._allFilesToggle.IsChecked = new bool?(true);
-				this._moddedFilesToggle.IsChecked = new bool?(false);
+				this._allFilesToggle.IsChecked = true;
+				this._moddedFilesToggle.IsChecked = false;
 				this._selectionBlock.Visibility = Visibility.Hidden;
 				this._viewModel = new ModDetailsViewModel(path, game);
 				base.DataContext = this._viewModel;
@@ -54,8 +54,8 @@ namespace SimpleModder
 		private void AllFilesToggle_Click(object sender, RoutedEventArgs e)
 		{
 			this._viewModel.SelectedFile = null;
-			this._allFilesToggle.IsChecked = new bool?(true);
-			this._moddedFilesToggle.IsChecked = new bool?(false);
+			this._allFilesToggle.IsChecked = true;
+			this._moddedFilesToggle.IsChecked = false;
 			this._viewModel.ShowAllFiles();
 		}
 
@@ -106,8 +106,8 @@ namespace SimpleModder
 		private void ModdedFilesToggle_Click(object sender, RoutedEventArgs e)
 		{
 			this._viewModel.SelectedFile = null;
-			this._moddedFilesToggle.IsChecked = new bool?(true);
-			this._allFilesToggle.IsChecked = new bool?(false);
+			this._moddedFilesToggle.IsChecked = true;
+			this._allFilesToggle.IsChecked = false;
 			this._viewModel.ShowModFiles();
 		}
 
@@ -184,8 +184,8 @@ namespace SimpleModder
 						this._contentImage.Source = imgsource;
 						this._contentImage.Stretch = Stretch.Fill;
 						this._contentImage.SnapsToDevicePixels = true;
-						this._contentImage.Width = (double)imgsource.PixelWidth;
-						this._contentImage.Height = (double)imgsource.PixelHeight;
+						this._contentImage.Width = imgsource.PixelWidth;
+						this._contentImage.Height = imgsource.PixelHeight;
 					}
 					catch (Exception)
 					{

@@ -35,12 +35,10 @@ namespace SimpleModder.ViewModels
         {
             Mods = new List<Mod>();
 
+            DirectoryInfo[] modFolders = Game.ModFolder.GetDirectories();
+            foreach (DirectoryInfo folder in modFolders)
             {
-                DirectoryInfo[] modFolders = Game.ModFolder.GetDirectories();
-                foreach (DirectoryInfo folder in modFolders)
-                {
-                    Mods.Add(new Mod() { Name = folder.Name, Path = folder.FullName });
-                }
+                Mods.Add(new Mod() { Name = folder.Name, Path = folder.FullName });
             }
 
             OnPropertyChanged("Mods");
