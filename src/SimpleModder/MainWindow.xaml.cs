@@ -113,8 +113,8 @@ namespace SimpleModder
             string programFilesPath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86, Environment.SpecialFolderOption.DoNotVerify);
             string jundrooProgramPath = Path.Combine(programFilesPath, "Jundroo");
 
-            string my = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
-            string jundrooAppDataPath = Path.Combine(my, "Jundroo");
+            string myDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
+            string jundrooAppDataPath = Path.Combine(myDocumentsPath, "Jundroo");
 
             Game game = new Game();
 
@@ -172,11 +172,11 @@ namespace SimpleModder
 
 
             // If we still can't find it, frankly we need to use a dialog to try to find it.
-            bool showDialog = true;
+            bool firstAttempt = true;
             while (File.Exists(executablePath) == false)
             {
                 string message = "We need to find out where SimpleRockets is installed. Can you help me find it? If you can just point me to your Steam Apps I will do my best to find it.";
-                if (showDialog == false)
+                if (firstAttempt == false)
                 {
                     message = "Sorry, I couldn't find it. I'm looking for the folder that SimpleRockets is installed in, which should be under your steamapps folder, wherever that is. Can you try again?";
                 }
@@ -195,7 +195,7 @@ namespace SimpleModder
 
                 // Recursive search for executable - this can take a while
                 executablePath = SearchForSimpleRockets(path);
-                showDialog = false;
+                firstAttempt = false;
             }
 
 

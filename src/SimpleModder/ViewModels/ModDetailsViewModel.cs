@@ -160,9 +160,9 @@ namespace SimpleModder.ViewModels
             }
         }
 
-        private bool ValidFileExtension(string e)
+        private bool ValidFileExtension(string extension)
         {
-            if (e == ".exe" || e == ".dll" || e == ".checksum")
+            if (extension == ".exe" || extension == ".dll" || extension == ".checksum")
                 return false;
 
             return true;
