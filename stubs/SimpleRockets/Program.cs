@@ -15,8 +15,8 @@ namespace SimpleRockets
 			if (modIndex >= 0 && modIndex + 1 < args.Length)
 			{
 				string modName = args[modIndex + 1];
-				string my = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
-				DirectoryInfo modFolder = new DirectoryInfo(Path.Combine(my, "Jundroo", "SimpleRockets", "mods", modName));
+				string myDocumentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
+				DirectoryInfo modFolder = new DirectoryInfo(Path.Combine(myDocumentsPath, "Jundroo", "SimpleRockets", "mods", modName));
 				if (modFolder.Exists)
 				{
 					Console.WriteLine("Files of mod '" + modName + "':");
